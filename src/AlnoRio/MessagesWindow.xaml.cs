@@ -63,9 +63,10 @@ namespace AlnoRio
             var selectedItem = MessagesListBox.SelectedItem as MessageModel;
             if (selectedItem != null)
             {
-                // Changes only the model. MessageModel does not raise change notifications, so the
-                // row's bold text and background keep their old look.
+                // MessageModel does not raise change notifications, so the items are refreshed
+                // to give the row its read look.
                 selectedItem.is_read = true;
+                MessagesListBox.Items.Refresh();
                 var detailsWindow = new MessageDetailsWindow(selectedItem);
                 detailsWindow.ShowDialog();
             }
