@@ -27,8 +27,7 @@ namespace AlnoRio
         public List<MessageModel> Messages { get; private set; } = new List<MessageModel>();
 
         /// <summary>
-        /// Used by the message list. Any failure gives an empty collection, so the caller's catch
-        /// is never reached from here.
+        /// Used by the message list. A failure is passed on, so the caller can report it.
         /// </summary>
         public static async Task<ObservableCollection<MessageModel>> GetMessagesAsync()
         {
@@ -45,7 +44,7 @@ namespace AlnoRio
             }
             catch (Exception)
             {
-                return new ObservableCollection<MessageModel>();
+                throw;
             }
         }
 

@@ -50,8 +50,7 @@ namespace AlnoRio
             }
             catch
             {
-                // GetMessagesAsync catches its own errors, so this runs only if the work after it
-                // throws.
+                // Reached when GetMessagesAsync fails: no server, an error status or bad JSON.
                 MessageBox.Show("Failed to load messages from server.", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 this.Close();
             }

@@ -30,14 +30,12 @@ namespace AlnoRio.Tests
         }
 
         [Fact]
-        public async Task GetMessagesAsyncGivesEmptyCollectionWhenServerUnreachable()
+        public async Task GetMessagesAsyncPassesTheFailureOnWhenServerUnreachable()
         {
             // A closed loopback port as proxy: the request fails here, with no name lookup.
             HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:9");
 
-            var messages = await MessageController.GetMessagesAsync();
-
-            Assert.Empty(messages);
+            await Assert.ThrowsAsync<HttpRequestException>(MessageController.GetMessagesAsync);
         }
     }
 }
