@@ -19,10 +19,9 @@ namespace AlnoRio
         private const string ApiKey = "YOUR_API_KEY";
         private const string ApiUrl = "https://alnorio.example/api/messages.php";
         /// <summary>
-        /// A relative path, so the file is resolved against the current working directory and not
-        /// the executable's folder.
+        /// Kept in LocalApplicationData\AlnoRio, so it does not depend on the working directory.
         /// </summary>
-        private const string SeenFilePath = "seen_ids.txt";
+        private static readonly string SeenFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "AlnoRio", "seen_ids.txt");
 
         public List<MessageModel> Messages { get; private set; } = new List<MessageModel>();
 
@@ -95,6 +94,7 @@ namespace AlnoRio
                     // The id is written only after the popup closes. If the app is killed while it
                     // is open, the same notice shows again on the next run.
                     new MessagePopupWindow(messageToShow).ShowDialog();
+                    Directory.CreateDirectory(Path.GetDirectoryName(SeenFilePath)!);
                     File.AppendAllLines(SeenFilePath, new[] { messageToShow.id.ToString() });
                     messageToShow.IsRead = true;
                 }
