@@ -21,7 +21,7 @@ namespace AlnoRio
             InitializeComponent();
             // Not awaited, so the start-up notice popup can run while the browser is still
             // initializing.
-            getMessages();
+            LoadMessages();
             try
             {
                 // This is async void, so any exception after its first await escapes this catch.
@@ -34,11 +34,10 @@ namespace AlnoRio
             }
         }
 
-        private async void getMessages()
+        private async void LoadMessages()
         {
             MessageController messageController = new();
             await messageController.LoadMessagesAsync();
-            return;
         }
 
         private async void InitializeAsync()
@@ -167,8 +166,8 @@ namespace AlnoRio
         private void MessagesButton_Click(object sender, RoutedEventArgs e)
         {
             // Modal, so the main window is blocked until the message list is closed.
-            var messagesPage = new MessagesWindow();
-            messagesPage.ShowDialog();
+            var messagesWindow = new MessagesWindow();
+            messagesWindow.ShowDialog();
         }
 
         private void AboutButton_Click(object sender, RoutedEventArgs e)
